@@ -1,0 +1,134 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Zalmera;
+
+namespace Zalmera
+{
+    /// <summary>
+    /// While dragged, the towel snaps onto the nearest head whose hat slot is empty, shows its
+    /// on-head sprite and hides that head's hair; dropping fits it into the hat container.
+    /// </summary>
+    public class TowelHead : MonoBehaviour
+    {
+		private PickController pc;
+		private HeadChilds currentHead;
+		private SpriteRenderer currentHair;
+        private HeadChilds lastHead;
+		private List<HeadChilds> headChilds = new List<HeadChilds>();
+        public Sprite OnHead;
+        private Sprite Folded;
+        public AudioClip putOnSound, takeOffSound;
+
+        private BoxCollider2D bc2d;
+        private Vector2 bcSize, bcOffset;
+        void Start()
+		{
+			pc = GetComponent<PickController>();
+            bc2d = GetComponent<BoxCollider2D>();
+            pc.OnMouseDrag += HandleMouseDrag;
+            pc.OnWasAccepted += HandleWasAccepted;
+            pc.OnWasRemoved += HandleWasRemoved;
+            pc.OnMouseUp += HandleMouseUp;
+            // The sprite the towel starts with counts as its folded look and is restored whenever
+            // it leaves a head.
+            Folded = GetComponentInChildren<SpriteRenderer>().sprite;
+            bcSize = bc2d.size;
+            bcOffset = bc2d.offset;
+		}
+
+        private void HandleMouseDrag()
+        {
+            currentHead = ScanForNearestHead();
+
+            // The head changed or was lost since the last frame, so the hair hidden on the
+            // previous head is shown again.
+            if (lastHead != null && currentHead != null && lastHead.GetHashCode() != currentHead.GetHashCode() ||
+                lastHead != null && currentHead == null)
+            {
+                currentHair.enabled = true;
+                transform.GetComponentInChildren<SpriteRenderer>().sprite = Folded;
+				currentHair.enabled = true;
+            }
+			// A head wearing a hat already is skipped, so the towel never covers it.
+			if (currentHead != null && currentHead.GetComponentInParent<CharController>().Hat.container.IsEmpty)
+			{
+				// The hair sprite is taken as the first child of the hair container, so that child
+				// must exist.
+				currentHair = currentHead.GetComponentInParent<CharController>().Hair.container.transform.GetChild(0).GetComponent<SpriteRenderer>();
+                transform.position = currentHead.GetComponentInParent<CharController>().Hat.container.transform.position;
+                transform.GetComponentInChildren<SpriteRenderer>().sprite = OnHead;
+                currentHair.enabled = false;
+            }
+            lastHead = currentHead;
+        }
+
+        private void HandleMouseUp()
+        {
+            if (currentHead != null)
+            {
+                // Dropping puts the towel in the hat slot and copies that slot's collider so the
+                // towel can be picked up over the head area.
+                currentHead.GetComponentInParent<CharController>().Hat.container.Receive(pc);
+                SoundManager.Instance.Play(SoundManager.SoundType.Effect, putOnSound ? putOnSound.name : "no sound");
+                transform.GetComponent<BoxCollider2D>().size = currentHead.GetComponentInParent<CharController>().Hat.container.GetComponent<BoxCollider2D>().size;
+                transform.GetComponent<BoxCollider2D>().offset = currentHead.GetComponentInParent<CharController>().Hat.container.GetComponent<BoxCollider2D>().offset;
+            }
+            else
+            {
+                // Dropped away from a head, so the original collider comes back.
+                bc2d.size = bcSize;
+                bc2d.offset = bcOffset;
+            }
+        }
+
+        private void HandleWasAccepted(Container con)
+        {
+            if (con.tagName == TagName.CharHat)
+            {
+                transform.GetComponentInChildren<SpriteRenderer>().sprite = OnHead;
+            }
+        }
+
+        private void HandleWasRemoved(Container con)
+        {
+            if (con.tagName == TagName.CharHat)
+            {
+                SoundManager.Instance.Play(SoundManager.SoundType.Effect, takeOffSound ? takeOffSound.name : "no sound");
+                transform.GetComponentInChildren<SpriteRenderer>().sprite = Folded;
+            }
+        }
+
+		/// <summary>
+		/// The nearest head counts only within 2 world units; farther away it returns null.
+		/// </summary>
+		private HeadChilds ScanForNearestHead()
+		{
+            headChilds.Clear();
+            foreach (CharController child in GameManager.Instance.allCharacters)
+			{
+				if (child.GetComponentInChildren<HeadChilds>() != null)
+				{
+					headChilds.Add(child.GetComponentInChildren<HeadChilds>());
+				}
+			}
+
+			float distance = 9999;
+			HeadChilds nearestHead = null;
+			foreach (HeadChilds head in headChilds)
+			{
+				// The test measures from the pointer, but the stored distance is from the towel's
+				// own position, so later heads are compared against the towel's distance.
+				if (Vector2.Distance((Vector2)InputManager.Instance.GetMousePosition, (Vector2)head.transform.position) < distance)
+				{				
+                    distance = Vector2.Distance((Vector2)this.transform.position, (Vector2)head.transform.position);
+					nearestHead = head;
+				}
+			}
+			if (distance > 2)
+			{
+				nearestHead = null;
+			}
+			return nearestHead;
+		}
+	}
+}
