@@ -33,7 +33,7 @@ namespace Zalmera
         {
             // Only acceptance by one of the two hand containers restores the in-hand sprite; other
             // containers keep the floor sprite set on release.
-            if(con.tagName == TagName.LeftHand || con.tagName == TagName.CharHandR)
+            if(con.tagName == TagName.CharHandL || con.tagName == TagName.CharHandR)
             {
                 GetComponentInChildren<SpriteRenderer>().sprite = onHandSprite;
             }
