@@ -266,8 +266,6 @@ namespace Zalmera
 					transform.eulerAngles = new Vector3(0,0,-6.5f);
 					pc2d.offset = new Vector2(0,-0.35f);
 				}
-				transform.eulerAngles = new Vector3(0,0,-7.5f);
-				pc2d.offset = new Vector2(0,-0.48f);
 				transform.localPosition = new Vector3(transform.localPosition.x,transform.localPosition.y + 0.35f,transform.localPosition.z);
 			}
 			else if (!firstContainer1.IsEmpty && !firstContainer2.IsEmpty) 
@@ -291,8 +289,8 @@ namespace Zalmera
 		}
 
 		/// <summary>
-		/// Runs after a weight leaves a slot. pc is the removed weight, and the tilt angle is
-		/// chosen from its size. removedLeft true means firstContainer2 lost its weight.
+		/// Runs after a weight leaves a slot. pc is the removed weight; the tilt angle is chosen
+		/// from the size of the weight left. removedLeft true means firstContainer2 lost its weight.
 		/// </summary>
 		void tiltBarRemove(PickController pc, bool removedLeft)
 		{
@@ -300,7 +298,7 @@ namespace Zalmera
 			{
 				if (!firstContainer1.IsEmpty) 
 				{
-					if (pc.GetComponent<Weights> ().bigWeight) 
+					if (firstContainer1.transform.GetChild (0).GetComponent<Weights> ().bigWeight) 
 					{
 						transform.eulerAngles = new Vector3(0,0,7.5f);
 						pc2d.offset = new Vector2(0,-0.48f);
@@ -326,7 +324,7 @@ namespace Zalmera
 			}
 			else if (!firstContainer2.IsEmpty) 
 			{
-	 			if (pc.GetComponent<Weights> ().bigWeight) 
+	 			if (firstContainer2.transform.GetChild (0).GetComponent<Weights> ().bigWeight) 
 				{
 						transform.eulerAngles = new Vector3(0,0,-7.5f);
 						pc2d.offset = new Vector2(0,-0.48f);

@@ -223,6 +223,7 @@ namespace Zalmera {
             gameObject.SetActive(true);
             visibilityObject.transform.parent = transform;
             visibilityObject.transform.localPosition = Vector3.zero;
+            box.enabled = wasEnabled;
                 
             MenuCanvas.Instance.RemoveFromLayout(gameObject, MenuLayout.LayoutType.CharactersLayout);
         }

@@ -29,8 +29,8 @@ namespace Zalmera
             {
                 GetComponent<SpriteRenderer>().enabled = false;
                 // The integer Range overload excludes its max: first blink after 5 to 9 seconds,
-                // then every 10 to 12. Repeated calls can stack timers, since the earlier invoke
-                // is not cancelled.
+                // then every 10 to 12. The earlier invoke is cancelled so timers do not stack.
+                CancelInvoke("Blinking");
                 InvokeRepeating("Blinking", UnityEngine.Random.Range(5, 10), UnityEngine.Random.Range(10, 13));
             }
         }

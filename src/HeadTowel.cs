@@ -72,13 +72,18 @@ namespace Zalmera
 
         void HandleMouseDrag()
         {
-            // hat and currentHair keep their last values when no head is in range, so the "else"
-            // branch below runs only if no head was ever found.
+            // hat and currentHair are cleared when no head is in range, so the "else" branch
+            // below folds the towel again away from heads.
             ClosestHead = ScanForNearestHead();
             if (ClosestHead != null)
             {
                 currentHair = ClosestHead.GetComponentInParent<CharController>().Hair.container.transform.GetChild(0).GetComponent<SpriteRenderer>();
                 hat = ClosestHead.GetComponentInParent<CharController>().Hat.container;
+            }
+            else
+            {
+                hat = null;
+                currentHair = null;
             }
 
 
@@ -187,7 +192,7 @@ namespace Zalmera
             {
                 if (Vector2.Distance(InputManager.Instance.GetMousePosition, headChild.transform.position) < closestValue)
                 {
-                    closestValue = Vector2.Distance(transform.position, headChild.transform.position);
+                    closestValue = Vector2.Distance(InputManager.Instance.GetMousePosition, headChild.transform.position);
                     closestHead = headChild;
                 }
             }

@@ -38,7 +38,7 @@ public class NotificationPopup : MonoBehaviour
         float endTime = Time.time + 0.5f; //do an animation that takes 0.5 seconds
         while (Time.time < endTime)
         {
-            rect.anchoredPosition = Vector3.Lerp(startPos, position, 1.0f - (endTime - Time.time));
+            rect.anchoredPosition = Vector3.Lerp(startPos, position, 1.0f - (endTime - Time.time) / 0.5f);
             yield return null;
         }
         // The loop exits before the blend reaches the target, so this snaps the banner exactly

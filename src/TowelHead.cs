@@ -116,11 +116,10 @@ namespace Zalmera
 			HeadChilds nearestHead = null;
 			foreach (HeadChilds head in headChilds)
 			{
-				// The test measures from the pointer, but the stored distance is from the towel's
-				// own position, so later heads are compared against the towel's distance.
+				// Both the test and the stored distance measure from the pointer.
 				if (Vector2.Distance((Vector2)InputManager.Instance.GetMousePosition, (Vector2)head.transform.position) < distance)
 				{				
-                    distance = Vector2.Distance((Vector2)this.transform.position, (Vector2)head.transform.position);
+                    distance = Vector2.Distance((Vector2)InputManager.Instance.GetMousePosition, (Vector2)head.transform.position);
 					nearestHead = head;
 				}
 			}

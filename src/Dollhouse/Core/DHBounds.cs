@@ -116,6 +116,12 @@ namespace Dollhouse.Core
             _rect.Bottom = new Vector2(_rect.Center.x, _rect.Center.y - (_rect.Height / 2));
         }
 
+        void OnDrawGizmos()
+        {
+            if (showBounds)
+                DrawPerimeter();
+        }
+
         /// <summary>
         /// Draws the last computed rectangle and does not recompute it; Gizmos calls only take
         /// effect during gizmo drawing.
