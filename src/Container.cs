@@ -86,8 +86,8 @@ namespace Zalmera
         /// <summary>
         /// Takes pc: it leaves the container it was in, becomes a child placed at this zone and
         /// kinematic, then OnReceivedObject and pc.OnWasAccepted are raised (the latter only if a
-        /// receive handler did not throw it out again). Receiving an item already held here only
-        /// places it again.
+        /// receive handler did not throw it out again; on a release, after the item's OnMouseUp).
+        /// Receiving an item already held here only places it again.
         /// </summary>
         public void Receive(PickController pc)
         {
@@ -115,8 +115,8 @@ namespace Zalmera
 
             if (OnReceivedObject != null)
                 OnReceivedObject(pc);
-            if (pc != null && pc.transform.parent == transform && pc.OnWasAccepted != null)
-                pc.OnWasAccepted(this);
+            if (pc != null && pc.transform.parent == transform)
+                pc.WasAccepted(this);
         }
 
         /// <summary>

@@ -73,6 +73,9 @@ namespace Zalmera
         /// <summary>The sorting each sprite has at rest, restored after a drag.</summary>
         readonly Dictionary<SpriteRenderer, Sorting> ownSorting = new Dictionary<SpriteRenderer, Sorting>();
         Vector3 grabOffset;
+        // While MouseUp hands it to a container, the acceptance waits here until after OnMouseUp.
+        bool releasing;
+        Container acceptedOnRelease;
 
         void Awake()
         {
@@ -163,8 +166,10 @@ namespace Zalmera
 
         /// <summary>
         /// Released: its sorting comes back (unless frozen meanwhile), then the Container under
-        /// the pointer that takes it receives it; with none it falls. OnMouseUp comes last, so its
-        /// handlers see where it went (parent, isKinematic). Does nothing if it is not held.
+        /// the pointer that takes it receives it; with none it falls. OnMouseUp comes next, so its
+        /// handlers see where it went (parent, isKinematic), and OnWasAccepted of that drop comes
+        /// last (CashBill shows its floor look on release and its in-hand look when a hand takes
+        /// it). Does nothing if it is not held.
         /// </summary>
         public void MouseUp()
         {
@@ -177,7 +182,15 @@ namespace Zalmera
                 Container con = ContainerUnder(Pointer(), true);
                 if (con != null)
                 {
-                    con.Receive(this);
+                    releasing = true;
+                    try
+                    {
+                        con.Receive(this);
+                    }
+                    finally
+                    {
+                        releasing = false;
+                    }
                 }
                 else
                 {
@@ -195,6 +208,21 @@ namespace Zalmera
                 EventsManager.Instance.OnCurrentReleasedObj(this);
             if (OnMouseUp != null)
                 OnMouseUp();
+            Container accepted = acceptedOnRelease;
+            acceptedOnRelease = null;
+            if (accepted != null && transform.parent == accepted.transform && OnWasAccepted != null)
+                OnWasAccepted(accepted);
+        }
+
+        /// <summary>
+        /// Raised by Container.Receive: OnWasAccepted now, or after OnMouseUp during a release.
+        /// </summary>
+        internal void WasAccepted(Container con)
+        {
+            if (releasing)
+                acceptedOnRelease = con;
+            else if (OnWasAccepted != null)
+                OnWasAccepted(con);
         }
 
         /// <summary>
