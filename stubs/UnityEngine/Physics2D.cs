@@ -180,7 +180,8 @@ namespace UnityEngine
 
         const float Floor = -1000f;
 
-        // Each frame: non-kinematic bodies fall until their collider's bottom reaches the top of a solid collider below.
+        // Each frame: non-kinematic bodies fall until their collider's bottom reaches the top of a solid collider below;
+        // one that has sunk into such a collider (moved there by a script) is lifted onto its top, as Unity pushes it out.
         internal static void StepBodies()
         {
             float dt = Host.FrameStep;
@@ -207,7 +208,9 @@ namespace UnityEngine
                         Bounds cb = c.bounds;
                         if (cb.min.x >= b.max.x || cb.max.x <= b.min.x) continue;
                         float ct = cb.max.y;
-                        if (ct <= bottom + 1e-4f && ct >= newBottom && ct > top) { top = ct; ground = c; }
+                        // Sunk into it: its top lies between the body's bottom and centre.
+                        bool sunk = ct > bottom && ct < b.center.y && cb.min.y < bottom;
+                        if ((sunk || ct <= bottom + 1e-4f && ct >= newBottom) && ct > top) { top = ct; ground = c; }
                     }
 
                 if (ground != null) dy = top - bottom;
