@@ -183,14 +183,8 @@ namespace Zalmera
                 if (con != null)
                 {
                     releasing = true;
-                    try
-                    {
-                        con.Receive(this);
-                    }
-                    finally
-                    {
-                        releasing = false;
-                    }
+                    con.Receive(this);
+                    releasing = false;
                 }
                 else
                 {

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 namespace Zalmera
@@ -43,8 +42,8 @@ namespace Zalmera
         }
 
         /// <summary>
-        /// Loads the saved balances into GameManager, once per GameManager; without a save (or
-        /// with an unreadable one) the balances stay as they are.
+        /// Loads the saved balances into GameManager, once per GameManager; without a save the
+        /// balances stay as they are.
         /// </summary>
         public void LoadGame()
         {
@@ -55,16 +54,7 @@ namespace Zalmera
             if (!PlayerPrefs.HasKey(SaveKey))
                 return;
 
-            Save save;
-            try
-            {
-                save = Utils.Deserialize<Save>(PlayerPrefs.GetString(SaveKey));
-            }
-            catch (Exception e)
-            {
-                Debug.LogError("SaveManager: the save could not be read: " + e.Message);
-                return;
-            }
+            Save save = Utils.Deserialize<Save>(PlayerPrefs.GetString(SaveKey));
             if (save == null)
                 return;
             gm.HeartsCollected = Utils.GetInt(save, HeartsKey, gm.HeartsCollected);
