@@ -1,3 +1,4 @@
+// The cross-promo screen below stands in for an ad screen: a plain panel, nothing advertised or fetched.
 using UnityEngine;
 
 namespace Zalmera
