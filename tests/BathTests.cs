@@ -8,13 +8,6 @@ namespace Zalmera.Tests
 
     public abstract class Rooms : World
     {
-        protected static AudioClip Clip(House h, string name)
-        {
-            var c = new AudioClip(name, 0.5f);
-            h.Sounds.effects.Add(c);
-            return c;
-        }
-
         protected static SpriteRenderer Spr(string name, Transform parent) => Sprite(Obj(name, parent, default), name, Vector2.one, ItemOrder);
 
         protected static GameObject Button(string name, Vector2 at)
@@ -23,12 +16,6 @@ namespace Zalmera.Tests
             go.AddComponent<BoxCollider2D>();
             Pick(go).disableMove = true;
             return go;
-        }
-
-        protected static void FromMenu(House h, float slotY, Vector2 to)
-        {
-            h.Panel.Show();
-            Drag(new Vector2(MenuX, slotY), to);
         }
     }
 
@@ -157,7 +144,7 @@ namespace Zalmera.Tests
             });
             var m = h.Mom;
             bool On(CharController.CharContainer c) => c.container.gameObject.activeSelf;
-            FromMenu(h, 2.8f, new Vector2(-2, FloorY + 1.8f));
+            FromMenu(h, new Vector2(MenuX, 2.8f), new Vector2(-2, FloorY + 1.8f));
             Drag(h.Hat.transform.position, m.LeftHand.container.transform.position);
             Drag(h.Food.transform.position, m.RightHand.container.transform.position);
             Drag(m.transform.position, Vector2.up);
@@ -189,7 +176,7 @@ namespace Zalmera.Tests
                 Pick(c).disableMove = true;
             });
             Vector2 boy = new Vector2(-1, -1.8f), away = new Vector2(-4, -1), door = new Vector2(-1.9f, 0.8f);
-            FromMenu(h, -0.4f, boy);
+            FromMenu(h, new Vector2(MenuX, -0.4f), boy);
             Assert.Equal(stall.transform, h.Boy.transform.parent);
             Click(door);
             Assert.Equal("close", anim.CurrentState);

@@ -13,9 +13,7 @@ namespace Zalmera.Tests
         /// <summary>Takes a character out of the shown menu and lets it land.</summary>
         static void Out(House h, CharController c, Vector2 to)
         {
-            h.Panel.Show();
-            Host.Frame();
-            Drag(c.transform.position, to);
+            FromMenu(h, c.transform.position, to);
             Host.Run(1);
         }
 

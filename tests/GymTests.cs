@@ -16,18 +16,7 @@ namespace Zalmera.Tests
 
         static float Z(Component c) => Mathf.Repeat(c.transform.eulerAngles.z + 180, 360) - 180;
 
-        internal static void Bring(House h, Vector2 to)
-        {
-            h.Panel.Show();
-            Host.Frame();
-            Drag(h.MenuSlots[0].position, to);
-        }
-
-        internal static AudioClip Clip(House h, string name)
-        {
-            h.Sounds.effects.Add(new AudioClip(name, 0.5f));
-            return h.Sounds.effects[^1];
-        }
+        internal static void Bring(House h, Vector2 to) => FromMenu(h, h.MenuSlots[0].position, to);
 
         internal static string Sweat(House h)
         {

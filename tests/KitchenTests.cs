@@ -34,13 +34,6 @@ namespace Zalmera.Tests
 
         int Count(string clip) => Reports.FindAll(r => r.StartsWith("sound play " + clip + " ")).Count;
 
-        static AudioClip Clip(House x, string n)
-        {
-            var c = new AudioClip(n, 0.5f);
-            x.Sounds.effects.Add(c);
-            return c;
-        }
-
         static PickController Into(PickController pc, Component zone)
         {
             pc.transform.SetParent(zone.transform);

@@ -35,7 +35,7 @@ namespace Zalmera.Tests
             var anim = bottle.GetComponent<Animator>();
             Vector2 floor = new Vector2(0, FloorY + 0.25f), near = HolderAt + new Vector2(0.15f, 0.15f);
             Drag(HolderAt, floor);
-            FromMenu(h, 2.8f, ChairAt);
+            FromMenu(h, new Vector2(MenuX, 2.8f), ChairAt);
             Assert.Equal((null, false), (anim.CurrentState, sparkle.isPlaying));
             Press(floor);
             MoveTo(floor, near);
@@ -70,7 +70,7 @@ namespace Zalmera.Tests
                 fm.chair = chair;
                 Character("TEEN", CharController.CharacterType.TEENGIRL, default);
             });
-            FromMenu(h, slotY, seat.transform.position);
+            FromMenu(h, new Vector2(MenuX, slotY), seat.transform.position);
             Host.Run(0.2f);
             var feet = seat.GetComponentInChildren<CharController>().Feet.container.gameObject;
             Assert.Equal((false, true, false), (feet.activeSelf, red.enabled, green.enabled));

@@ -38,13 +38,6 @@ namespace Zalmera.Tests
             shop.rightDummyOutfits = right;
         }
 
-        static AudioClip Clip(House h, string name)
-        {
-            var clip = new AudioClip(name, 0.5f);
-            h.Sounds.effects.Add(clip);
-            return clip;
-        }
-
         static GameObject Button(string name, Transform parent, Vector3 pos, int order)
         {
             var go = Obj(name, parent, pos);

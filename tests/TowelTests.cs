@@ -215,11 +215,5 @@ namespace Zalmera.Tests
         }
 
         internal static Vector2 Hat(CharController c) => c.Hat.container.transform.position;
-
-        internal static AudioClip Clip(House x, string name)
-        {
-            x.Sounds.effects.Add(new AudioClip(name, 0.5f));
-            return x.Sounds.effects[^1];
-        }
     }
 }

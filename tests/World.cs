@@ -80,6 +80,22 @@ namespace Zalmera.Tests
             Release();
         }
 
+        /// <summary>A clip the house's SoundManager holds from now on.</summary>
+        protected static AudioClip Clip(House h, string name)
+        {
+            var clip = new AudioClip(name, 0.5f);
+            h.Sounds.effects.Add(clip);
+            return clip;
+        }
+
+        /// <summary>Shows the characters menu and drags what sits at a point of it out to another.</summary>
+        protected static void FromMenu(House h, Vector2 from, Vector2 to)
+        {
+            h.Panel.Show();
+            Host.Frame();
+            Drag(from, to);
+        }
+
         protected bool Played(string clip)
         {
             return Reports.Exists(r => r.StartsWith("sound play " + clip + " "));
