@@ -292,6 +292,7 @@ namespace Zalmera.Tests
         {
             var h = Start();
             Out(h, h.Mom, Chair);
+            Assert.Same(h.Mom.transform, h.Mom.visibilityObject.transform.parent);
             h.Panel.Hide();
             var box = h.Mom.GetComponent<BoxCollider2D>();
             box.enabled = false;
