@@ -65,11 +65,12 @@ namespace Zalmera.Example
                 h.Cam.orthographic = true;
                 h.Cam.orthographicSize = 5;
 
-                var floor = Obj("Ground", null, new Vector3(0, FloorY - 0.5f, 0));
+                // Deep enough that a seated or lying figure's collider stays within the ground.
+                var floor = Obj("Ground", null, new Vector3(0, FloorY - 2.5f, 0));
                 floor.layer = GroundLayer;
-                Sprite(floor, "floor", new Vector2(40, 1), 0);
+                Sprite(floor, "floor", new Vector2(40, 5), 0);
                 h.Ground = floor.AddComponent<BoxCollider2D>();
-                h.Ground.size = new Vector2(40, 1);
+                h.Ground.size = new Vector2(40, 5);
 
                 h.Game = Obj("GameManager", null, Vector3.zero).AddComponent<GameManager>();
                 h.Saves = Obj("SaveManager", null, Vector3.zero).AddComponent<SaveManager>();

@@ -5,8 +5,8 @@ namespace Zalmera
 {
     /// <summary>
     /// A drop zone: a hand, a head, a seat, a slot in a machine. Its own object needs a Collider2D
-    /// (the pointer is tested against it). What it holds are its direct children that carry a
-    /// PickController.
+    /// (a held item's position is tested against it). What it holds are its direct children that
+    /// carry a PickController.
     /// </summary>
     public class Container : MonoBehaviour
     {

@@ -44,9 +44,12 @@ namespace Zalmera
         public Action OnMouseDown;
         public Action OnMouseDrag;
         public Action OnMouseUp;
-        /// <summary>Raised every drag frame with the Container under the pointer, whatever its kind.</summary>
+        /// <summary>
+        /// Raised every drag frame with the Container under the item of a kind it may go into
+        /// (full or refusing drops alike).
+        /// </summary>
         public Action<Container> OnMouseDragCollHit;
-        /// <summary>Raised every drag frame when no Container is under the pointer.</summary>
+        /// <summary>Raised every drag frame when no such Container is under the item.</summary>
         public Action OnMouseDragNoCollHit;
         public Action<Container> OnWasAccepted;
         public Action<Container> OnWasRemoved;
@@ -140,8 +143,8 @@ namespace Zalmera
 
         /// <summary>
         /// Follows the pointer (z kept), then raises OnMouseDragCollHit with the enabled Container
-        /// under the pointer (none of its own; the first hit if several) or
-        /// OnMouseDragNoCollHit, then OnMouseDrag.
+        /// of a kind in acceptedBy under its own position (none of its own; the first hit if
+        /// several) or OnMouseDragNoCollHit, then OnMouseDrag.
         /// </summary>
         public void MouseDrag()
         {
@@ -151,7 +154,7 @@ namespace Zalmera
             Vector3 pointer = Pointer();
             transform.position = new Vector3(pointer.x + grabOffset.x, pointer.y + grabOffset.y, transform.position.z);
 
-            Container con = ContainerUnder(pointer, false);
+            Container con = ContainerUnder(transform.position, false);
             if (con != null)
             {
                 if (OnMouseDragCollHit != null)
@@ -166,10 +169,10 @@ namespace Zalmera
 
         /// <summary>
         /// Released: its sorting comes back (unless frozen meanwhile), then the Container under
-        /// the pointer that takes it receives it; with none it falls. OnMouseUp comes next, so its
-        /// handlers see where it went (parent, isKinematic), and OnWasAccepted of that drop comes
-        /// last (CashBill shows its floor look on release and its in-hand look when a hand takes
-        /// it). Does nothing if it is not held.
+        /// its own position (where it is shown, snapped or not) that takes it receives it; with
+        /// none it falls. OnMouseUp comes next, so its handlers see where it went (parent,
+        /// isKinematic), and OnWasAccepted of that drop comes last (CashBill shows its floor look
+        /// on release and its in-hand look when a hand takes it). Does nothing if it is not held.
         /// </summary>
         public void MouseUp()
         {
@@ -179,7 +182,7 @@ namespace Zalmera
             if (!disableMove)
             {
                 SetSpritesSortingOrders();
-                Container con = ContainerUnder(Pointer(), true);
+                Container con = ContainerUnder(transform.position, true);
                 if (con != null)
                 {
                     releasing = true;
@@ -342,8 +345,9 @@ namespace Zalmera
         }
 
         /// <summary>
-        /// The first enabled Container (in Physics2D.RaycastAll order: nearest z first) whose
-        /// collider covers point, leaving out its own ones; with mustTake the first that takes it.
+        /// The first enabled Container (in Physics2D.RaycastAll order: nearest z first) of a kind
+        /// in acceptedBy whose collider covers point, leaving out its own ones; with mustTake the
+        /// first that takes it.
         /// </summary>
         Container ContainerUnder(Vector3 point, bool mustTake)
         {
@@ -354,19 +358,18 @@ namespace Zalmera
                 Container con = hit.collider.GetComponent<Container>();
                 if (con == null || !con.enabled || !con.gameObject.activeInHierarchy || IsMine(con.transform))
                     continue;
-                if (!mustTake || Takes(con))
+                if (acceptedBy.Contains(con.tagName) && (!mustTake || Takes(con)))
                     return con;
             }
             return null;
         }
 
         /// <summary>
-        /// A kind it may go into, not refusing everything, and empty unless it takes several.
+        /// Not refusing everything, and empty unless it takes several.
         /// </summary>
         bool Takes(Container con)
         {
-            return acceptedBy.Contains(con.tagName) && !con.DoNotAcceptAnything
-                && (con.AcceptMultipleObj || con.IsEmpty);
+            return !con.DoNotAcceptAnything && (con.AcceptMultipleObj || con.IsEmpty);
         }
 
         bool IsMine(Transform t)

@@ -88,8 +88,12 @@ namespace Zalmera.Tests
         [Fact]
         public void TableSnapsIntoSlotAndMovingItDropsItsLoad()
         {
-            Jacuzzi();
-            Drag(TableAt, SlotAt);
+            var chair = (Vector2)Jacuzzi().Chair.transform.position;
+            Press(TableAt);
+            MoveTo(TableAt, chair);
+            Assert.True(horizontal.activeSelf); // an empty chair is no table slot
+            MoveTo(chair, SlotAt);
+            Release();
             Assert.Equal(slot.transform, onSprite.transform.parent.parent);
             Assert.Equal((true, false, 31, "Bath"), (onSprite.enabled, horizontal.activeSelf, onSprite.sortingOrder, onSprite.sortingLayerName));
             Assert.True(Played("table up") && Played("table down"));

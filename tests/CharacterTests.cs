@@ -135,6 +135,10 @@ namespace Zalmera.Tests
             Press(from);
             MoveTo(from, hand);
             Assert.Equal(-30, Z(baby), 3);
+            Vector2 body = h.Mom.Outfit.container.transform.position;
+            MoveTo(hand, body);
+            Assert.Equal(0, Z(baby), 3); // her outfit zone is not one a baby goes into
+            MoveTo(body, hand);
             Release();
             Assert.Same(h.Mom.LeftHand.container.transform, baby.transform.parent);
             Assert.Equal(-30, Z(baby), 3);
@@ -324,7 +328,7 @@ namespace Zalmera.Tests
         [InlineData(false, -7.6f, 0, false)]
         public void CharacterReleasedOverTheShownMenuOrLowOverNoGroundGoesIn(bool shown, float x, float y, bool goesIn)
         {
-            var h = Start(x => x.Ground.size = new Vector2(10, 1));
+            var h = Start(x => x.Ground.size = new Vector2(10, 5));
             Out(h, h.Mom, Spot);
             if (!shown)
                 h.Panel.Hide();

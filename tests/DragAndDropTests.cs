@@ -82,7 +82,7 @@ namespace Zalmera.Tests
             Drag(Floor, InBox);
             Assert.Equal(takes, cube.transform.parent == box.transform);
             Assert.Equal(takes, cube.RigidbodyObj.isKinematic);
-            Assert.Equal(state != "disabled", log.Contains("over Box"));
+            Assert.Equal(state != "disabled" && state != "other kind", log.Contains("over Box"));
         }
 
         [Fact]

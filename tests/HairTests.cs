@@ -18,7 +18,7 @@ namespace Zalmera.Tests
             var fx = House.Obj("Dye Effect", null, new Vector3(0, 10, 0));
             fx.AddComponent<ParticleSystem>().duration = 1;
             House.Obj("Sparks", fx.transform, Vector3.zero).AddComponent<ParticleSystem>();
-            var d = House.Item("Dye", Floor, new Vector2(0.4f, 0.4f)).gameObject.AddComponent<HairDyer>();
+            var d = House.Item("Dye", Floor, new Vector2(0.4f, 0.4f), TagName.CharHair).gameObject.AddComponent<HairDyer>();
             d.hairColor = color;
             d.prefabParticleEffect = fx;
             d.sound = Clip(x, "dye");

@@ -142,7 +142,7 @@ namespace Zalmera.Tests
             });
             h.Panel.Show();
             Host.Frame();
-            Drag(h.Mom.transform.position + Vector3.down * 1.5f, h.Chair.transform.position);
+            Drag(h.Mom.transform.position + Vector3.down * 1.5f, h.Chair.transform.position + Vector3.down * 1.5f);
             Assert.Equal(5, sweat.sortingOrder);
             Assert.Equal("Default", sweat.sortingLayerName);
             Assert.DoesNotContain(Reports, r => r.StartsWith("error"));

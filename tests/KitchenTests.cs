@@ -105,7 +105,7 @@ namespace Zalmera.Tests
             var a = Zone("Automat", null, Automat, Vector2.one, TagName.WaterAutomat).gameObject.AddComponent<WaterAutomat>();
             a.ps = water = Obj("Water", a.transform, Vector3.zero).AddComponent<ParticleSystem>();
             a.sound = Clip(x, "water");
-            var c = Item("Cup", new Vector3(-3.5f, -2, 0), Vector2.one / 2, TagName.CharHandR);
+            var c = Item("Cup", new Vector3(-3.5f, -2, 0), Vector2.one / 2, TagName.CharHandR, TagName.WaterAutomat, TagName.CharMouth);
             cup = c.gameObject.AddComponent<WaterCup>();
             cup.fullCup = full = Sprite(Obj("Full", c.transform, Vector3.zero), "full cup", Vector2.one / 2, ItemOrder + 1);
             full.color = Color.clear;

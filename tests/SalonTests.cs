@@ -33,12 +33,13 @@ namespace Zalmera.Tests
                 np.sound = Clip(x, "polish");
             });
             var anim = bottle.GetComponent<Animator>();
-            Vector2 floor = new Vector2(0, FloorY + 0.25f), near = HolderAt + new Vector2(0.15f, 0.15f);
+            // held 0.22 below its centre, released with the pointer just under the holder
+            Vector2 floor = new Vector2(0, FloorY + 0.25f), grip = floor - new Vector2(0, 0.22f), near = HolderAt + new Vector2(0.15f, -0.35f);
             Drag(HolderAt, floor);
             FromMenu(h, new Vector2(MenuX, 2.8f), ChairAt);
             Assert.Equal((null, false), (anim.CurrentState, sparkle.isPlaying));
-            Press(floor);
-            MoveTo(floor, near);
+            Press(grip);
+            MoveTo(grip, near);
             Assert.Equal((Vector3)HolderAt, bottle.transform.position);
             Release();
             Assert.Equal(holder.transform, bottle.transform.parent);

@@ -41,7 +41,7 @@ namespace Zalmera.Tests
             var prefab = Obj(mask, null, Vector3.up * 20);
             Sprite(prefab, mask, Vector2.one, 0);
             Pick(prefab);
-            var j = Item("Jar", new Vector3(x, -2.8f, 0), new Vector2(0.4f, 0.4f)).gameObject.AddComponent<FaceMask>();
+            var j = Item("Jar", new Vector3(x, -2.8f, 0), new Vector2(0.4f, 0.4f), TagName.CharMask).gameObject.AddComponent<FaceMask>();
             (j.mask, j.maskSound) = (prefab.GetComponent<SpriteRenderer>(), Clip(h, "mask"));
             return j;
         }
@@ -188,7 +188,7 @@ namespace Zalmera.Tests
                 Zone("Bench", null, Spot, Vector2.one, TagName.SittingArea).gameObject.AddComponent<SaunaContainer>();
                 Zone("Bucket", null, bucket, Vector2.one, TagName.SaunaBucket);
                 Zone("Stones", null, stones, Vector2.one, TagName.SaunaStones);
-                spoon = Item("Spoon", Floor, new Vector2(0.6f, 0.2f)).gameObject.AddComponent<SaunaSpoon>();
+                spoon = Item("Spoon", Floor, new Vector2(0.6f, 0.2f), TagName.SaunaBucket, TagName.SaunaStones).gameObject.AddComponent<SaunaSpoon>();
                 spoon.fullSpoon = Sprite(Obj("Water", spoon.transform, Vector3.zero), "water", Vector2.one, ItemOrder);
                 spoon.fullSpoon.color = Color.clear;
                 spoon.saunaSmoke = Obj("Smoke", null, stones).AddComponent<ParticleSystem>();

@@ -55,8 +55,8 @@ namespace Zalmera.Tests
             MoveTo(near, Away);
             Assert.Same(folded, sr.sprite);
             Assert.True(Hair(h.Mom).enabled);
-            MoveTo(Away, hat);
-            Release();
+            MoveTo(Away, near);
+            Release(); // where the towel is shown, on the hat, with the pointer beside it
             Assert.Same(h.Mom.Hat.container.transform, towel.transform.parent);
             Assert.Equal(h.Mom.Hat.container.GetComponent<BoxCollider2D>().size, box.size);
             Assert.True(Played("towel on"));
