@@ -594,6 +594,7 @@ namespace Zalmera {
                     RightHand.container.transform.localPosition = RightHand.defaultPos;
                     Feet.container.transform.localPosition = Feet.defaultPos;
                     SpriteToChangeTo = Standing;
+                    transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
                     break;
                 case StanceTypes.SITTING:
                 if(CharType != CharacterType.BABYBOY && CharType != CharacterType.BABAYGIRL){

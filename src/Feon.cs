@@ -87,9 +87,8 @@ namespace Zalmera
             yield return new WaitForEndOfFrame();
             foreach (Container con in GameManager.Instance.allContainers)
             {
-                // Only hat containers whose direct parent holds a CharController count as hair
-                // targets.
-                if (con.tagName == TagName.CharHat && con.transform.parent.GetComponent<CharController>() != null)
+                // Only hat containers with a CharController above them count as hair targets.
+                if (con.tagName == TagName.CharHat && con.GetComponentInParent<CharController>() != null)
                 {
 
                     HairContainers.Add(con.transform);

@@ -45,7 +45,7 @@ namespace Zalmera
             pc.OnMouseUp += HandleMouseUp;
             // The looping controller is made once here; the non-looping path plays through
             // SoundManager instead.
-            ac = SoundManager.Instance.Init(SoundManager.SoundType.Effect, soundToPlay ? soundToPlay.name : "no sound");
+            ac = SoundManager.Instance.Init(SoundManager.SoundType.Effect, soundToPlay ? soundToPlay.name : "no sound", 1, LoopTheSound);
             scaleOnStart = transform.localScale;
         }
 

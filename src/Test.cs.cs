@@ -26,6 +26,7 @@ namespace Zalmera
         {
             GameManager.Instance.HeartsCollected += 1;
             SaveManager.Instance.SaveGame();
+            MenuCanvas.Instance.UpdateStarsAmmount();
         }
 
         public void AddStar()
@@ -50,6 +51,7 @@ namespace Zalmera
         {
             GameManager.Instance.HeartsCollected -= 1;
             SaveManager.Instance.SaveGame();
+            MenuCanvas.Instance.UpdateStarsAmmount();
         }
 
         public void DecreaseStar()

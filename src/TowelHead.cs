@@ -64,7 +64,8 @@ namespace Zalmera
 
         private void HandleMouseUp()
         {
-            if (currentHead != null)
+            // Only under the drag's rule: a hat slot holding anything but this towel is skipped.
+            if (currentHead != null && (currentHead.GetComponentInParent<CharController>().Hat.container.IsEmpty || transform.parent == currentHead.GetComponentInParent<CharController>().Hat.container.transform))
             {
                 // Dropping puts the towel in the hat slot and copies that slot's collider so the
                 // towel can be picked up over the head area.

@@ -94,10 +94,13 @@ namespace Zalmera.Tests
             Vector2 seat = bed ? Bed : Chair;
             Drag(cushion.transform.position, seat);
             Out(h, h.Mom, Spot);
+            Vector2 other = bed ? Chair : Bed;
             Press(Spot);
-            MoveTo(Spot, seat);
+            MoveTo(Spot, other);
+            MoveTo(other, seat, 1); // straight from the other seat: upright again, even off a bed
             Assert.Equal(StanceTypes.STANDING, h.Mom.CurrentStance);
             Assert.Same(h.Mom.Standing, h.Mom.GetComponent<PickController>().MainSprite.sprite);
+            Assert.Equal(0, Z(h.Mom), 3);
         }
 
         [Fact]
@@ -366,6 +369,7 @@ namespace Zalmera.Tests
             Assert.True(cam.activeSelf);
             h.Panel.Hide();
             Assert.False(h.Panel.anim.GetBool("isVisible"));
+            Host.Run(5.5f); // Hide cancels the pending toggle
             Assert.False(cam.activeSelf);
         }
     }

@@ -31,16 +31,11 @@ namespace Zalmera.Tests
             var clip = Clip(x, kind);
             var fx = House.Obj("Spray", p.transform, Vector3.zero).AddComponent<ParticleSystem>();
             if (kind == "dryer")
-            {
-                // the dryer aims at hat zones right under a figure
-                x.Mom.Hat.container.transform.SetParent(x.Mom.transform, true);
                 p.gameObject.AddComponent<Feon>().sound = clip;
-            }
             else if (kind == "spray")
             {
                 var s = p.gameObject.AddComponent<OnHairActive>();
-                s.soundToPlay = clip;
-                s.sprayEffect = fx;
+                (s.soundToPlay, s.sprayEffect, s.LoopTheSound) = (clip, fx, true);
                 p.gameObject.AddComponent<Animator>();
             }
             else

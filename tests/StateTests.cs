@@ -50,7 +50,7 @@ namespace Zalmera.Tests
             test.DecreaseStar();
             test.DecreaseStar();
             test.DecreaseIap();
-            Assert.Equal(11, changed);
+            Assert.Equal(16, changed); // every change refreshes the stars bar, hearts too
             Restart();
             h = Start();
             Assert.Equal((3, 2, 3), (h.Game.HeartsCollected, h.Game.StarsColected, h.Game.IAPCollected));

@@ -86,6 +86,13 @@ namespace Zalmera.Tests
             Near(Hat(h.Boy), towel.transform.position);
             Assert.True(Hair(h.Mom).enabled);
             Assert.False(Hair(h.Boy).enabled);
+            Release();
+
+            // a head wearing a hat is passed over on release as while dragged
+            Drag(h.Hat.transform.position, Hat(h.Mom));
+            Drag(Hat(h.Boy), Head(h.Mom) + new Vector2(0.5f, 0));
+            Assert.Equal(1, h.Mom.Hat.container.transform.childCount);
+            Assert.Null(towel.transform.parent);
         }
 
         PickController NeckTowel(Vector2 at)
