@@ -308,9 +308,9 @@ namespace Zalmera
 						transform.eulerAngles = new Vector3(0,0,6.5f);
 						pc2d.offset = new Vector2(0,-0.35f);
 					}
-					// With one weight left, the bar is lowered 0.2. With none left and the bar
+					// With one weight left, the bar is lowered 0.3. With none left and the bar
 					// tilted, it is lowered 0.35 and levelled.
-					transform.localPosition = new Vector3(transform.localPosition.x,transform.localPosition.y - 0.2f,transform.localPosition.z);
+					transform.localPosition = new Vector3(transform.localPosition.x,transform.localPosition.y - 0.3f,transform.localPosition.z);
 				} 
 				else 
 				{
@@ -334,7 +334,7 @@ namespace Zalmera
 						transform.eulerAngles = new Vector3(0,0,-6.5f);
 						pc2d.offset = new Vector2(0,-0.35f);
 				}
-				transform.localPosition = new Vector3(transform.localPosition.x,transform.localPosition.y - 0.2f,transform.localPosition.z);
+				transform.localPosition = new Vector3(transform.localPosition.x,transform.localPosition.y - 0.3f,transform.localPosition.z);
 			}
 			else 
 			{

@@ -564,9 +564,9 @@ namespace Zalmera {
             Container p = null;
             if(transform.parent != null) p = transform.parent.GetComponent<Container>();
             if(p != null) {
-                // The seat is used only when it takes one object and has no children yet;
-                // otherwise the stance is left unchanged.
-                if(p.tagName == TagName.SittingArea && p.AcceptMultipleObj == false && p.transform.childCount == 0) {
+                // The seat is used only when it takes one object and has no child but this
+                // character; otherwise the stance is left unchanged.
+                if(p.tagName == TagName.SittingArea && p.AcceptMultipleObj == false && p.transform.childCount == 1) {
                     ChangeStance(CharController.StanceTypes.SITTING);
                 } else if(p.tagName == TagName.SleepingArea){
                     ChangeStance(CharController.StanceTypes.SLEEPING);

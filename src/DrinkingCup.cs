@@ -40,9 +40,6 @@ namespace Zalmera
                     typeArrayPos = i;
                 }
             }
-            // currentFillStage is not reset here. It only goes back to 0 in HandleMouseUp.
-            FillThisCup();
-
             // Copies exactly four stage sprites, so stages and foodStates both need at least four
             // entries.
             fe.currentState = 0;
@@ -50,6 +47,8 @@ namespace Zalmera
             fe.foodStates[1] = drinkType[typeArrayPos].stages[1];
             fe.foodStates[2] = drinkType[typeArrayPos].stages[2];
             fe.foodStates[3] = drinkType[typeArrayPos].stages[3];
+            // currentFillStage is not reset here. It only goes back to 0 in HandleMouseUp.
+            FillThisCup();
         }
 
         /// <summary>

@@ -28,12 +28,8 @@ namespace Zalmera
                 if (lastMaskArea == null || lastMaskArea.GetHashCode() != Hit.GetHashCode())
                 {
                     lastMaskArea = Hit;
-                    // fauchet is only overwritten when the new area has one, so it can still hold
-                    // the previous area's value.
-                    if(Hit.GetComponentInParent<Fauchet>() != null)
-                    {
-                        fauchet = Hit.GetComponentInParent<Fauchet>();
-                    }
+                    // fauchet is the new area's own, or null when it has none.
+                    fauchet = Hit.GetComponentInParent<Fauchet>();
                     // The mask appears after hovering for 0.5 s. Leaving the area cancels it.
                     Invoke("GenerateMask", 0.5f);
                 }

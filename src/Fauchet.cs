@@ -172,7 +172,9 @@ namespace Zalmera
 
         public void WashMakeUp ()
         {
-            StartCoroutine(MaskFadeOut());
+            // A second wash restarts the fade instead of running another on the same mask.
+            StopCoroutine("MaskFadeOut");
+            StartCoroutine("MaskFadeOut");
         }
 
         IEnumerator MaskFadeOut()

@@ -81,7 +81,7 @@ namespace Zalmera
                 if (!alreadyCalled)
                 {
                     alreadyCalled = true;
-                    if (currentState >= 0) Invoke("Consume", consumeInterval);
+                    if (currentState > 0) Invoke("Consume", consumeInterval);
                 }
             }
             else

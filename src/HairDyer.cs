@@ -47,7 +47,7 @@ namespace Zalmera
                 prefabParticleEffect.transform.GetChild(0).GetComponent<ParticleSystem>().startColor = hairColor;
                 prefabParticleEffect.transform.position = con.transform.position;
                 paintEffect = Instantiate(prefabParticleEffect);
-                StartCoroutine (destroyWithDelay ());
+                StartCoroutine (destroyWithDelay (paintEffect));
                 hair = con.transform.GetChild(0).GetComponent<SpriteRenderer>();
                 alreadyCalled = true;
                 hair.color = hairColor;
@@ -55,10 +55,10 @@ namespace Zalmera
             }
         }
 			
-		IEnumerator destroyWithDelay(){
+		IEnumerator destroyWithDelay(GameObject effect){
             // The clone is destroyed after one particle system duration.
-            yield return new WaitForSeconds(paintEffect.GetComponent<ParticleSystem>().duration);
-            Destroy(paintEffect.gameObject);
+            yield return new WaitForSeconds(effect.GetComponent<ParticleSystem>().duration);
+            Destroy(effect.gameObject);
         }
 
 		/// <summary>

@@ -77,7 +77,7 @@ namespace Zalmera
             ClosestHead = ScanForNearestHead();
             if (ClosestHead != null)
             {
-                currentHair = ClosestHead.GetComponentInParent<CharController>().Hair.container.transform.GetChild(0).GetComponent<SpriteRenderer>();
+                currentHair = ClosestHead.GetComponentInParent<CharController>().Hair.container.IsEmpty ? null : ClosestHead.GetComponentInParent<CharController>().Hair.container.transform.GetChild(0).GetComponent<SpriteRenderer>();
                 hat = ClosestHead.GetComponentInParent<CharController>().Hat.container;
             }
             else
@@ -92,7 +92,8 @@ namespace Zalmera
             if (hat != null && oldHat != null && hat.GetHashCode() != oldHat.GetHashCode() && oldHat.IsEmpty)
             {
 
-                oldHat.GetComponentInParent<CharController>().Hair.container.transform.GetChild(0).GetComponent<SpriteRenderer>().enabled = true;
+                if (!oldHat.GetComponentInParent<CharController>().Hair.container.IsEmpty)
+                    oldHat.GetComponentInParent<CharController>().Hair.container.transform.GetChild(0).GetComponent<SpriteRenderer>().enabled = true;
 
 
                 sr.sprite = foldedTowel;
@@ -107,7 +108,7 @@ namespace Zalmera
 
                     // Only hats two levels under a CharController hide hair; other hat containers
                     // just take the towel sprite.
-                    if (hat.transform.parent.parent.GetComponent<CharController>() != null)
+                    if (hat.transform.parent.parent.GetComponent<CharController>() != null && currentHair != null)
                     {
                         currentHair.GetComponent<SpriteRenderer>().enabled = false;
                         hairsToEnable.Add(currentHair);
@@ -153,7 +154,7 @@ namespace Zalmera
 
                 if (hat != null)
                 {
-                    if (hat.transform.parent.parent.GetComponent<CharController>() != null)
+                    if (hat.transform.parent.parent.GetComponent<CharController>() != null && currentHair != null)
                     {
                         hat.transform.parent.parent.GetComponent<CharController>().Hair.container.
                         transform.GetChild(0).GetComponent<SpriteRenderer>().enabled = false;
@@ -169,7 +170,7 @@ namespace Zalmera
                 SoundManager.Instance.Play(SoundManager.SoundType.Effect, takeOffSound ? takeOffSound.name : "no sound");
                 if (hat != null)
                 {
-                    if (hat.transform.parent.parent.GetComponent<CharController>() != null)
+                    if (hat.transform.parent.parent.GetComponent<CharController>() != null && currentHair != null)
                     {
                         hat.transform.parent.parent.GetComponent<CharController>().Hair.container.transform.GetChild(0).GetComponent<SpriteRenderer>().enabled = true;
                     }

@@ -49,10 +49,12 @@ namespace Zalmera
 				eulerAnglesOnStart = new Vector3 (0, 0, 0);
 			}
 
-			// An item that already starts in a hand is posed at once, since no accept event fires
-			// for it.
+			// An item that already starts in a hand is posed at once, and a right-hand one follows
+			// stance changes, since no accept event fires for it.
 			if (transform.parent != null && transform.parent.GetComponentInParent<CharController> () != null) {
-				if (transform.parent.GetComponentInParent<CharController> ().CurrentStance == CharController.StanceTypes.SITTING) {
+				if (transform.parent.GetComponent<Container> ().tagName == TagName.CharHandR)
+					transform.parent.GetComponentInParent<CharController> ().OnChangeState += HandleChangeState;
+				if (transform.parent.GetComponentInParent<CharController> ().CurrentStance == CharController.StanceTypes.SITTING && transform.parent.GetComponent<Container> ().tagName == TagName.CharHandR) {
 					// The zero checks give the same result either way; a default sitting value is
 					// a zero position, unit scale and zero rotation.
 					if (localPositionInRightHSat != new Vector3 (0, 0, 0)) {
@@ -71,9 +73,9 @@ namespace Zalmera
 						transform.eulerAngles = new Vector3 (0, 0, 0);
 					}
 
-				} else if (transform.parent.GetComponentInParent<CharController> ().CurrentStance == CharController.StanceTypes.STANDING) {
-					// While standing, a parent that is neither CharHandL nor CharHandR leaves the
-					// transform as it is.
+				} else if (transform.parent.GetComponentInParent<CharController> ().CurrentStance != CharController.StanceTypes.SLEEPING) {
+					// Otherwise (a left hand, or standing), a parent that is neither CharHandL nor
+					// CharHandR leaves the transform as it is.
 					if (transform.parent.GetComponent<Container> ().tagName == TagName.CharHandL) {
 						transform.localPosition = localPositionInLeftH;
 						transform.localScale = localScaleInLeftH;

@@ -74,7 +74,7 @@ namespace Zalmera
                 juice = Instantiate(JuicePrefab).GetComponent<SpriteRenderer>();
                 juice.transform.SetParent(fruitContainer);
                 juice.transform.localPosition = new Vector3(0, -0.47f, 0);
-                fruit = fruitContainer.GetChild(0).gameObject;
+                fruit = fruitContainer.GetComponentInChildren<PickController>().gameObject;
 
                 // The fruit is matched by sprite reference against the Inspector sprites. If it
                 // matches none, MixingProcess does not run and currentDrink is not set, but the

@@ -43,7 +43,10 @@ namespace Zalmera
         void HandleRemoved(PickController pc)
         {
             nailpolishRecieved = false;
-
+            // Painting stops with the bottle gone; it starts again when one is put back.
+            pc.GetComponent<Animator>().CrossFade("Default", 0);
+            sparkle.Stop();
+            ac.Stop();
         }
 
         void HandleRecivedChair(PickController pc)

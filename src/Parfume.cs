@@ -41,13 +41,13 @@ namespace Zalmera
         void HandleMouseDrag()
         {
             // 99999 is only a starting value for the nearest search. A character counts only if
-            // its Container is active. selectedChar is not cleared, so it keeps the last target
-            // when none qualifies.
+            // it and its Container are active. selectedChar is not cleared, so it keeps the last
+            // target when none qualifies.
             float shortestDistance = 99999f;
             Transform con = null;
             foreach (CharController charCon in GameManager.Instance.allCharacters)
             {
-                if (Vector2.Distance(charCon.Outfit.container.transform.position, transform.position) < shortestDistance && charCon.GetComponentInChildren<Container>().gameObject.activeInHierarchy)
+                if (Vector2.Distance(charCon.Outfit.container.transform.position, transform.position) < shortestDistance && charCon.gameObject.activeInHierarchy && charCon.GetComponentInChildren<Container>().gameObject.activeInHierarchy)
                 {
                     shortestDistance = Vector2.Distance(charCon.Outfit.container.transform.position, transform.position);
                     selectedChar = charCon.Outfit.container.transform;

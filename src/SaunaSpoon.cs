@@ -68,9 +68,11 @@ namespace Zalmera
 		/// <param name="con">The container the picked object is colliding with.</param>
         void HandleMouseDragCollHit(Container con)
         {
-            if (con.tagName == TagName.SaunaBucket && !spoonIsFull)
+            if (con.tagName == TagName.SaunaBucket && !spoonIsFull && !alreadyCalled)
             {
-                // Holding over the bucket for 0.3 s fills the spoon; leaving earlier cancels it.
+                // Holding over the bucket for 0.3 s fills the spoon once per visit; leaving
+                // earlier cancels it.
+                alreadyCalled = true;
                 Invoke("TimedFadeIn", 0.3f);
             }
 

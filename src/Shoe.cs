@@ -46,7 +46,8 @@ namespace Zalmera
                     if (!transform.parent.GetComponent<Container>().IsEmpty)
                     {
                         currentCharacter = GetComponentInParent<CharController>();
-                        currentCharacter.OnChangeState += HandleOnChangeState;
+                        if (currentCharacter != null)
+                            currentCharacter.OnChangeState += HandleOnChangeState;
                     }
                 }
             }

@@ -90,13 +90,13 @@ namespace Zalmera
             {
                 leftCurtainAnimation.Play("Open");
                 leftCurtainAnimation.transform.GetComponent<ToggleAnimation>().closed = false;
-                SoundManager.Instance.Play(SoundManager.SoundType.Effect, closingSound ? closingSound.name : "no sound");
+                SoundManager.Instance.Play(SoundManager.SoundType.Effect, openingSound ? openingSound.name : "no sound");
             }
             if (rightCurtainAnimation.transform.GetComponent<ToggleAnimation>().closed)
             {
                 rightCurtainAnimation.Play("Open");
                 rightCurtainAnimation.transform.GetComponent<ToggleAnimation>().closed = false;
-                SoundManager.Instance.Play(SoundManager.SoundType.Effect, closingSound ? closingSound.name : "no sound");
+                SoundManager.Instance.Play(SoundManager.SoundType.Effect, openingSound ? openingSound.name : "no sound");
             }
 
             // The wait uses only the left curtain's current state length.
@@ -125,13 +125,13 @@ namespace Zalmera
             {
                 leftCurtainAnimation.Play("Close");
                 leftCurtainAnimation.transform.GetComponent<ToggleAnimation>().closed = true;
-                SoundManager.Instance.Play(SoundManager.SoundType.Effect, openingSound ? openingSound.name : "no sound");
+                SoundManager.Instance.Play(SoundManager.SoundType.Effect, closingSound ? closingSound.name : "no sound");
             }
             if (!rightCurtainAnimation.transform.GetComponent<ToggleAnimation>().closed)
             {
                 rightCurtainAnimation.Play("Close");
                 rightCurtainAnimation.transform.GetComponent<ToggleAnimation>().closed = true;
-                SoundManager.Instance.Play(SoundManager.SoundType.Effect, openingSound ? openingSound.name : "no sound");
+                SoundManager.Instance.Play(SoundManager.SoundType.Effect, closingSound ? closingSound.name : "no sound");
             }
 
             yield return new WaitForSeconds(leftCurtainAnimation.GetCurrentAnimatorStateInfo(0).length);

@@ -40,24 +40,25 @@ namespace Zalmera
         {
             currentHead = ScanForNearestHead();
 
-            // The head changed or was lost since the last frame, so the hair hidden on the
-            // previous head is shown again.
+            // The head changed or was lost since the last frame, so the hair the towel hid on the
+            // previous head, if any, is shown again.
             if (lastHead != null && currentHead != null && lastHead.GetHashCode() != currentHead.GetHashCode() ||
                 lastHead != null && currentHead == null)
             {
-                currentHair.enabled = true;
+                if (currentHair != null)
+                    currentHair.enabled = true;
                 transform.GetComponentInChildren<SpriteRenderer>().sprite = Folded;
-				currentHair.enabled = true;
+				currentHair = null;
             }
 			// A head wearing a hat already is skipped, so the towel never covers it.
 			if (currentHead != null && currentHead.GetComponentInParent<CharController>().Hat.container.IsEmpty)
 			{
-				// The hair sprite is taken as the first child of the hair container, so that child
-				// must exist.
-				currentHair = currentHead.GetComponentInParent<CharController>().Hair.container.transform.GetChild(0).GetComponent<SpriteRenderer>();
+				// The hair sprite is taken as the first child of the hair container, if it has one.
+				currentHair = currentHead.GetComponentInParent<CharController>().Hair.container.IsEmpty ? null : currentHead.GetComponentInParent<CharController>().Hair.container.transform.GetChild(0).GetComponent<SpriteRenderer>();
                 transform.position = currentHead.GetComponentInParent<CharController>().Hat.container.transform.position;
                 transform.GetComponentInChildren<SpriteRenderer>().sprite = OnHead;
-                currentHair.enabled = false;
+                if (currentHair != null)
+                    currentHair.enabled = false;
             }
             lastHead = currentHead;
         }

@@ -44,7 +44,7 @@ namespace Zalmera
                 // Snaps the cup 0.2 units above the automat for as long as it is dragged over it.
                 transform.position = new Vector3(con.transform.position.x, con.transform.position.y + 0.2f, con.transform.position.z);
                 //Basically a countdown wich will last for 0.5 seconds before the cup starts filling.
-                if (!alreadyCalled && alphaNr != 1)
+                if (!alreadyCalled && alphaNr == 0)
                 {
                     // This is set before the Invoke so that later drag frames over the automat do
                     // not queue more fills.
@@ -80,7 +80,7 @@ namespace Zalmera
                 alreadyDrinked = false;
                 waterContainer.GetComponent<WaterAutomat>().PlayWater(false);
                 // This only cancels a pending Invoke. A WaterFade that has already started keeps
-                // running.
+                // running, and no other starts until the cup is empty again.
                 CancelInvoke("timedStart");
                 CancelInvoke("timedDrink");
             }

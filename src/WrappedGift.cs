@@ -58,8 +58,9 @@ namespace Zalmera
             {
                 NonMove += Time.time - lastTime;
                 Angle = UnityEngine.Random.Range(-2.0f, 2.0f);
-                // Once the tilt leaves the ±9 degree band the rotation is reset.
-                if (transform.eulerAngles.z < 9f && transform.eulerAngles.z > -9f)
+                // Once the tilt leaves the ±9 degree band the rotation is reset; eulerAngles reads
+                // a negative tilt as 351 to 360.
+                if (transform.eulerAngles.z < 9f || transform.eulerAngles.z > 351f)
                 {
                     transform.Rotate(0f, 0f, Angle);
                 }

@@ -84,6 +84,13 @@ namespace Zalmera.Tests
             Assert.Equal(new[] { StanceTypes.SITTING, StanceTypes.STANDING, StanceTypes.SLEEPING, StanceTypes.STANDING, StanceTypes.SITTING }, stances);
         }
 
+        [Fact]
+        public void CharacterStartingOnAChairSits()
+        {
+            var h = Start(x => x.Mom.transform.SetParent(x.Chair.transform), 1);
+            Assert.Equal(StanceTypes.SITTING, h.Mom.CurrentStance);
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
@@ -208,9 +215,14 @@ namespace Zalmera.Tests
                 brush.localPositionInRightHSat = new Vector3(0, 0.1f, 0);
                 brush.localScaleInRightHSat = new Vector3(0.8f, 0.8f, 1);
                 brush.eulerAnglesInRightHSat = new Vector3(0, 0, 45);
+                brush.transform.SetParent(x.Mom.RightHand.container.transform, false); // held from the start
+                brush.GetComponent<Rigidbody2D>().isKinematic = true;
             });
             Out(h, h.Mom, Spot);
             Transform t = brush.transform;
+            Drag(Spot, Chair);
+            Pose(t, brush.localPositionInRightHSat, brush.localScaleInRightHSat, 45);
+            Drag(Chair, Spot);
             Drag(t.position, h.Mom.LeftHand.container.transform.position);
             Pose(t, brush.localPositionInLeftH, Vector3.one, 20);
             Drag(t.position, h.Mom.RightHand.container.transform.position);

@@ -97,8 +97,8 @@ namespace Zalmera.Tests
         [Fact]
         public void ReleasedBarGoesToRackStandOrFigure()
         {
-            Weights w = null;
-            var h = Start(h => { Barbell(h); w = Weight(0, false); });
+            Weights w = null, v = null;
+            var h = Start(h => { Barbell(h); w = Weight(0, false); v = Weight(0.8f, true); });
             Press(At(bar));
             Assert.True(rest.enabled && bar.barBellSrBar.enabled);
             MoveTo(At(bar), At(wall));
@@ -109,6 +109,12 @@ namespace Zalmera.Tests
             Drag(At(bar), At(rest));
             Assert.Equal(rest.transform, bar.transform.parent);
             Assert.False(bar.barBellSrBar.enabled || bar.firstContainer1.DoNotAcceptAnything);
+            float y = bar.transform.position.y;
+            Load(w, bar.firstContainer1);
+            Load(v, bar.firstContainer2);
+            Drag(At(v), Away);
+            Drag(At(w), Away);
+            Assert.Equal(y, bar.transform.position.y, 3); // two weights on and off: no drift
             Load(w, bar.firstContainer1);
             Press(Box.bounds.center);
             Assert.False(wall.gameObject.activeSelf);

@@ -137,6 +137,7 @@ namespace Zalmera.Tests
             PickController p = null;
             h = Start(x => p = Sprayer(x, kind));
             Out(h, h.Mom, 0);
+            h.Panel.Hide(); // BOY hidden with the menu
             Vector2 near = new Vector2(1.2f * side, -0.4f), far = new Vector2(3 * side, 0);
 
             Press(Floor);
@@ -151,6 +152,8 @@ namespace Zalmera.Tests
             Release();
             Host.Run(0.5f);
             Assert.False(Sounds(kind, 2));
+            Drag(p.transform.position, new Vector2(-6.5f, 0)); // over the hidden menu
+            Assert.DoesNotContain(Reports, r => r.StartsWith("error"));
         }
 
         // J21: near a head the spray plays and clears the bubbles on the hair and the body; away it stops

@@ -181,6 +181,15 @@ namespace Zalmera.Tests
             Click(Base);
             Assert.Equal("banana juice", Juice().name);
             Assert.Equal(0f, mixer.dirt.color.a);
+            Host.Run(2.6f);
+            jug.mixerIsFilled = false; // emptied, its juice still hidden in the fruit container
+            var lime = Item("Lime", new Vector3(-2, -2, 0), Vector2.one / 2, TagName.MixerFruit);
+            lime.MainSprite.sprite = mixer.lime;
+            Drag(LidAt, Away);
+            Drag(P(lime), JugAt);
+            Click(Base);
+            Host.Run(2.6f);
+            Assert.Equal("lime juice", Juice().name);
         }
 
         [Fact]
@@ -205,6 +214,8 @@ namespace Zalmera.Tests
             Host.Run(1.5f);
             Assert.Equal("BANANA 0", Look(glass));
             Assert.Equal(3, Count("drink"));
+            Host.Run(0.6f);
+            Assert.Equal(0, glass.GetComponent<FoodElement>().currentState); // empty: no more bites
             Release();
             Hold(jug, PourAt);
             Host.Run(0.3f);

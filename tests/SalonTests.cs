@@ -37,7 +37,7 @@ namespace Zalmera.Tests
             Vector2 floor = new Vector2(0, FloorY + 0.25f), grip = floor - new Vector2(0, 0.22f), near = HolderAt + new Vector2(0.15f, -0.35f);
             Drag(HolderAt, floor);
             FromMenu(h, new Vector2(MenuX, 2.8f), ChairAt);
-            Assert.Equal((null, false), (anim.CurrentState, sparkle.isPlaying));
+            Assert.Equal(("Default", false), (anim.CurrentState, sparkle.isPlaying));
             Press(grip);
             MoveTo(grip, near);
             Assert.Equal((Vector3)HolderAt, bottle.transform.position);

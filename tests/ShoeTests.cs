@@ -77,7 +77,8 @@ namespace Zalmera.Tests
         [Fact]
         public void PickedShoesAreALoosePairNoLongerPosed()
         {
-            h = Start();
+            h = Start(x => x.Shoes.transform.SetParent(House.Zone("Shelf", null, x.Shoes.transform.position, Vector2.one, TagName.CharFeet).transform));
+            Assert.Equal(new Vector2(0.8f, 0.3f), Box); // starting on a shelf: the loose pair's collider
             Wear(h.Mom);
             Drag(Pair.position, new Vector2(-1.5f, -2));
             Worn(false);

@@ -66,6 +66,10 @@ namespace Zalmera.Tests
             Assert.Same(folded, sr.sprite);
             Assert.Equal(new Vector2(1, 0.4f), box.size);
             Assert.True(Hair(h.Mom).enabled);
+            Drag(h.Hat.transform.position, hat);
+            Drag(Away, near);
+            Drag(near, Away);
+            Assert.False(Hair(h.Mom).enabled); // passing a hatted head leaves its hair under the hat
         }
 
         // J16: the head nearest the pointer, within 2 units of it, takes the towel held off its centre
@@ -93,6 +97,10 @@ namespace Zalmera.Tests
             Drag(Hat(h.Boy), Head(h.Mom) + new Vector2(0.5f, 0));
             Assert.Equal(1, h.Mom.Hat.container.transform.childCount);
             Assert.Null(towel.transform.parent);
+            Hair(h.Boy).transform.SetParent(null); // no hair: the towel still snaps and sits there
+            Drag(towel.transform.position, Head(h.Boy));
+            Assert.Same(h.Boy.Hat.container.transform, towel.transform.parent);
+            Assert.DoesNotContain(Reports, r => r.StartsWith("error"));
         }
 
         PickController NeckTowel(Vector2 at)
