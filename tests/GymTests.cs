@@ -92,6 +92,8 @@ namespace Zalmera.Tests
             Drag(At(kept), Away);
             Assert.Equal(0, Z(bar), 3);
             Assert.Equal(Vector2.zero, Box.offset);
+            Host.Run(0.5f);
+            Assert.Equal(FloorY, Box.bounds.min.y, 3); // pushed back out of the floor, not fallen through
         }
 
         [Fact]

@@ -181,7 +181,8 @@ namespace UnityEngine
         const float Floor = -1000f;
 
         // Each frame: non-kinematic bodies fall until their collider's bottom reaches the top of a solid collider below;
-        // one that has sunk into such a collider (moved there by a script) is lifted onto its top, as Unity pushes it out.
+        // one that has sunk into such a collider (moved there by a script) is lifted onto its top, as Unity pushes it
+        // out the shortest way.
         internal static void StepBodies()
         {
             float dt = Host.FrameStep;
@@ -190,6 +191,7 @@ namespace UnityEngine
                 if (rb.destroyed || rb.isKinematic || !rb.simulated || !rb.go.activeInHierarchy) { rb.resting = false; continue; }
                 var col = rb.OwnCollider();
                 if (rb.resting && StillSupported(rb, col)) continue;
+                bool moved = rb.resting && rb.transform.position != rb.restPosition; // by a script, while at rest
                 rb.resting = false; rb.restingOn = null;
 
                 rb.velocity = new Vector2(rb.velocity.x, rb.velocity.y + gravity.y * rb.gravityScale * dt);
@@ -208,8 +210,10 @@ namespace UnityEngine
                         Bounds cb = c.bounds;
                         if (cb.min.x >= b.max.x || cb.max.x <= b.min.x) continue;
                         float ct = cb.max.y;
-                        // Sunk into it: its top lies between the body's bottom and centre.
-                        bool sunk = ct > bottom && ct < b.center.y && cb.min.y < bottom;
+                        // Sunk into it: its top lies between the body's bottom and centre, or, for a body a script
+                        // moved, anywhere up is the shortest way out (shorter than down, left or right).
+                        bool sunk = ct > bottom && cb.min.y < bottom && (ct < b.center.y || moved
+                            && ct - bottom < Math.Min(b.max.y - cb.min.y, Math.Min(b.max.x - cb.min.x, cb.max.x - b.min.x)));
                         if ((sunk || ct <= bottom + 1e-4f && ct >= newBottom) && ct > top) { top = ct; ground = c; }
                     }
 
