@@ -197,7 +197,7 @@ namespace Zalmera {
 
             // Instatiate visibilityOblect
             if(!isDummy && visibilityPrefab != null) {
-                visibilityObject = Instantiate(visibilityPrefab, transform.position, Quaternion.identity) as GameObject;
+                visibilityObject = Instantiate(visibilityPrefab, transform.position, Quaternion.identity);
                 visibilityObject.transform.parent = transform;
                 visibilityObject.GetComponent<Visibiliti>().OnVisibility += VisChanged;
                 visibilityObject.SetActive(true);

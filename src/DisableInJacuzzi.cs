@@ -23,11 +23,11 @@ namespace Zalmera
             // before the slot is disabled.
             if (pc.GetComponent<CharController>().LeftHand.container.transform.childCount != 0)
             {
-                pc.GetComponent<CharController>().LeftHand.container.transform.GetChild(0).transform.GetComponent<PickController>()
-                 .SetSortingOrderTo(pc.GetComponent<CharController>().LeftHand.container.transform.GetChild(0).transform.GetComponent<PickController>()
+                pc.GetComponent<CharController>().LeftHand.container.transform.GetChild(0).GetComponent<PickController>()
+                 .SetSortingOrderTo(pc.GetComponent<CharController>().LeftHand.container.transform.GetChild(0).GetComponent<PickController>()
                 .transform.GetComponentInChildren<SpriteRenderer>().sortingOrder + 2, "S_PICK");
-                pc.GetComponent<CharController>().LeftHand.container.transform.GetChild(0).transform.eulerAngles = Vector3.zero;
-                pc.GetComponent<CharController>().LeftHand.container.Discard(pc.GetComponent<CharController>().LeftHand.container.transform.GetChild(0).transform.GetComponent<PickController>());
+                pc.GetComponent<CharController>().LeftHand.container.transform.GetChild(0).eulerAngles = Vector3.zero;
+                pc.GetComponent<CharController>().LeftHand.container.Discard(pc.GetComponent<CharController>().LeftHand.container.transform.GetChild(0).GetComponent<PickController>());
             }
             pc.GetComponent<CharController>().LeftHand.container.gameObject.SetActive(false);
             pc.GetComponent<CharController>().Feet.container.gameObject.SetActive(false);

@@ -110,7 +110,7 @@ namespace Zalmera
                     // just take the towel sprite.
                     if (hat.transform.parent.parent.GetComponent<CharController>() != null && currentHair != null)
                     {
-                        currentHair.GetComponent<SpriteRenderer>().enabled = false;
+                        currentHair.enabled = false;
                         hairsToEnable.Add(currentHair);
                     }
                 }

@@ -113,7 +113,7 @@ namespace Zalmera
                 // origin.
                 transform.SetParent(container.transform);
                 transform.GetComponent<Rigidbody2D>().isKinematic = true;
-                transform.transform.localPosition = Vector3.zero;
+                transform.localPosition = Vector3.zero;
                 // Sorting comes from the container's OverriderSortOrder, which must be present on
                 // it.
                 pc.SetSortingOrderTo(container.GetComponent<OverriderSortOrder>().sortingOrder, container.GetComponent<OverriderSortOrder>().sortingLayerName.ToString());

@@ -123,7 +123,7 @@ namespace Zalmera
                     
                     if (sprayEffect != null)
                     {
-                        hair = this.selectedHair.GetComponentInParent<CharController>().Hair.container.transform.GetChild(0).transform;
+                        hair = this.selectedHair.GetComponentInParent<CharController>().Hair.container.transform.GetChild(0);
 
                         // Bubbles on the hair are cleared before the spray starts, and so are any
                         // under the character's top container.

@@ -30,15 +30,15 @@ namespace Zalmera
                 currentChar = pc.transform.GetComponent<CharController>();
                 if (currentChar.LeftHand.container.transform.childCount != 0)
                 {
-                    currentChar.LeftHand.container.transform.GetChild(0).transform.eulerAngles = Vector3.zero;
-                    currentChar.LeftHand.container.Discard(currentChar.LeftHand.container.transform.GetChild(0).transform.GetComponent<PickController>());
+                    currentChar.LeftHand.container.transform.GetChild(0).eulerAngles = Vector3.zero;
+                    currentChar.LeftHand.container.Discard(currentChar.LeftHand.container.transform.GetChild(0).GetComponent<PickController>());
                     print("RightHand");
                 }
 
                 if (currentChar.RightHand.container.transform.childCount != 0)
                 {
-                    currentChar.RightHand.container.transform.GetChild(0).transform.eulerAngles = Vector3.zero;
-                    currentChar.RightHand.container.Discard(currentChar.RightHand.container.transform.GetChild(0).transform.GetComponent<PickController>());
+                    currentChar.RightHand.container.transform.GetChild(0).eulerAngles = Vector3.zero;
+                    currentChar.RightHand.container.Discard(currentChar.RightHand.container.transform.GetChild(0).GetComponent<PickController>());
                     print("RightHand");
                 }
 

@@ -83,7 +83,7 @@ namespace Zalmera
                     {
                         // Bubbles on the hair's first child and under selectedChar.parent.parent
                         // are cleared before spraying. Hair.container must have a child 0.
-                        myCharacter = selectedChar.GetComponentInParent<CharController>().Hair.container.transform.GetChild(0).transform;
+                        myCharacter = selectedChar.GetComponentInParent<CharController>().Hair.container.transform.GetChild(0);
                         if (myCharacter.childCount != 0)
                         {
                             myCharacter.GetChild(0).GetComponent<BubblesSortUpdate>().ClearOnWater();

@@ -11,7 +11,7 @@ namespace Zalmera
         IEnumerator GoBar()
         {
             float i = 0;
-            Vector3 pos = gameObject.transform.position;
+            Vector3 pos = transform.position;
             Vector3 target = MenuCanvas.Instance.StarsImage.transform.position;
 
             // Time.deltaTime * 2 makes the flight last about half a second; i can overshoot 1, and

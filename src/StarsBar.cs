@@ -44,8 +44,8 @@ namespace Zalmera
             // Generate the needed stars for the price
             for (int i = 0; i < itm.Price; ++i)
             {
-                GameObject star = Instantiate(StarObject) as GameObject;
-                star.transform.SetParent(gameObject.transform);
+                GameObject star = Instantiate(StarObject);
+                star.transform.SetParent(transform);
                 star.transform.localScale = Vector3.one;
                 stars.Add(star);
             }

@@ -119,9 +119,9 @@ namespace Zalmera
 			foreach (HeadChilds head in headChilds)
 			{
 				// Both the test and the stored distance measure from the pointer.
-				if (Vector2.Distance((Vector2)InputManager.Instance.GetMousePosition, (Vector2)head.transform.position) < distance)
+				if (Vector2.Distance(InputManager.Instance.GetMousePosition, head.transform.position) < distance)
 				{				
-                    distance = Vector2.Distance((Vector2)InputManager.Instance.GetMousePosition, (Vector2)head.transform.position);
+                    distance = Vector2.Distance(InputManager.Instance.GetMousePosition, head.transform.position);
 					nearestHead = head;
 				}
 			}

@@ -42,7 +42,7 @@ namespace Zalmera
         {
             // Turns the camera off one frame after start, so it can render once before being
             // hidden.
-            base.StartCoroutine ("waitForDisable");
+            StartCoroutine ("waitForDisable");
         }
 
         /// <summary>

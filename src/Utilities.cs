@@ -15,12 +15,12 @@ namespace Zalmera
     {
         public static Vector2 MousePosition
         {
-            get { return (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition); }
+            get { return Camera.main.ScreenToWorldPoint(Input.mousePosition); }
         }
 
         public static Vector2 MousePositionViewport
         {
-            get { return (Vector2)Camera.main.ScreenToViewportPoint(Input.mousePosition); }
+            get { return Camera.main.ScreenToViewportPoint(Input.mousePosition); }
 
              
         }

@@ -129,7 +129,7 @@ namespace Zalmera
 
             if (slot.boolDictionary.ContainsKey(key))
             {
-                return (bool)slot.boolDictionary[key.ToString()];
+                return slot.boolDictionary[key];
             }
             return defaultVal;
         }
@@ -138,7 +138,7 @@ namespace Zalmera
         {
             if (slot.intDictionary.ContainsKey(key))
             {
-                return (int)slot.intDictionary[key.ToString()];
+                return slot.intDictionary[key];
             }
             return defaultVal;
         }
@@ -147,7 +147,7 @@ namespace Zalmera
         {
             if (slot.floatDictionary.ContainsKey(key))
             {
-                return (float)slot.floatDictionary[key.ToString()];
+                return slot.floatDictionary[key];
             }
             return defaultVal;
         }
@@ -156,7 +156,7 @@ namespace Zalmera
         {
             if (slot.stringDictionary.ContainsKey(key))
             {
-                return (string)slot.stringDictionary[key.ToString()];
+                return slot.stringDictionary[key];
             }
             return defaultVal;
         }
