@@ -269,7 +269,7 @@ namespace Zalmera {
             }
         }
 
-        private int ex;
+        private int lastSortingOrder;
         private bool wasEnabled;
 
         private void OnDragg(){
@@ -294,9 +294,9 @@ namespace Zalmera {
             }
 
             // Particle renderers in the hands are only updated when the main sprite's order has
-            // changed since the last drag frame; ex remembers the last order seen.
-            if(ex != pc.MainSprite.sortingOrder){
-                ex = pc.MainSprite.sortingOrder;
+            // changed since the last drag frame; lastSortingOrder remembers the last order seen.
+            if(lastSortingOrder != pc.MainSprite.sortingOrder){
+                lastSortingOrder = pc.MainSprite.sortingOrder;
                 ParticleSystemRenderer[] p;
                 // Both hand containers are used without a null check, so every character that can
                 // be dragged needs both hands assigned.
@@ -318,9 +318,9 @@ namespace Zalmera {
                if(p.CharType != CharacterType.MOM) return;
            }
 
-           // A tag value of 0 is handled together with CharHandR: babies tilt 30 degrees over the
-           // right hand and -30 degrees otherwise.
-           if(container.tagName == TagName.CharHandR || container.tagName == 0){
+           // CharHandL is handled together with CharHandR: babies tilt 30 degrees over the right
+           // hand and -30 degrees over the left.
+           if(container.tagName == TagName.CharHandR || container.tagName == TagName.CharHandL){
                if(CharType == CharController.CharacterType.BABYBOY || CharType == CharController.CharacterType.BABAYGIRL){
                    if(container.tagName == TagName.CharHandR){
                        transform.rotation = Quaternion.Euler(new Vector3(0, 0, 30));

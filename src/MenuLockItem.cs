@@ -95,9 +95,7 @@ namespace Zalmera
         {
             if (PlayerPrefs.HasKey(gameObject.name))
             {
-                int Bool = PlayerPrefs.GetInt(gameObject.name);
-               
-                if (Bool == 0)
+                if (PlayerPrefs.GetInt(gameObject.name) == 0)
                 {
                     IsLocked = true;
                 }

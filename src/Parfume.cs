@@ -14,7 +14,7 @@ namespace Zalmera
         bool active;
         public List<Transform> CharTransforms;
         Transform selectedChar;
-        Transform myCharacter;
+        Transform hair;
         public AudioClip sound;
         public bool flip;
 
@@ -83,10 +83,10 @@ namespace Zalmera
                     {
                         // Bubbles on the hair's first child and under selectedChar.parent.parent
                         // are cleared before spraying. Hair.container must have a child 0.
-                        myCharacter = selectedChar.GetComponentInParent<CharController>().Hair.container.transform.GetChild(0);
-                        if (myCharacter.childCount != 0)
+                        hair = selectedChar.GetComponentInParent<CharController>().Hair.container.transform.GetChild(0);
+                        if (hair.childCount != 0)
                         {
-                            myCharacter.GetChild(0).GetComponent<BubblesSortUpdate>().ClearOnWater();
+                            hair.GetChild(0).GetComponent<BubblesSortUpdate>().ClearOnWater();
                         }
                         if (selectedChar.parent.parent.GetComponentInChildren<BubblesSortUpdate>() != null)
                         {

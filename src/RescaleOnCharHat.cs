@@ -48,7 +48,7 @@ namespace Zalmera
             }
         }
 
-        void HandleWasRemoved(Container com)
+        void HandleWasRemoved(Container con)
         {
             // Any removal sets unit scale, not the starting scale, and runs for any container tag.
             transform.localScale = new Vector3(1, 1, 1);

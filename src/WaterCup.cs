@@ -30,7 +30,7 @@ namespace Zalmera
 
             //Subscribe to PickController
             pc.OnMouseDragCollHit += HandleMouseDragCollHit;
-            pc.OnMouseDragNoCollHit += HandleMuseDragNoCollHit;
+            pc.OnMouseDragNoCollHit += HandleMouseDragNoCollHit;
             //If the player lets go of this cup, the Action HandleMouseUp will be called
             pc.OnMouseUp += HandleMouseUp;
         }
@@ -71,7 +71,7 @@ namespace Zalmera
             }
         }
 
-        private void HandleMuseDragNoCollHit()
+        private void HandleMouseDragNoCollHit()
         {
             //Cancels the pending countdowns and resets the flags so that starting the drag again starts a new countdown
             if (waterContainer != null)
