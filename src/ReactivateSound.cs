@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Zalmera
@@ -17,11 +16,7 @@ namespace Zalmera
         /// </summary>
         void OnEnable()
         {
-            List<AudioController> sounds = new List<AudioController>();
-
-            sounds.AddRange( GetComponentsInChildren<AudioController>());
-
-            foreach (AudioController sound in sounds)
+            foreach (AudioController sound in GetComponentsInChildren<AudioController>())
             {
                 sound.Play();
             }
