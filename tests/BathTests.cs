@@ -84,7 +84,7 @@ namespace Zalmera.Tests
             jo.highBubble = high;
         });
 
-        // J28 jacuzzi
+        // jacuzzi
         [Fact]
         public void TableSnapsIntoSlotAndMovingItDropsItsLoad()
         {
@@ -159,7 +159,7 @@ namespace Zalmera.Tests
             Release();
         }
 
-        // J29 toggles, shower
+        // toggles, shower
         [Fact]
         public void ClickFlipsCabinAndClosedCabinLocksCharacterInside()
         {

@@ -38,7 +38,7 @@ namespace Zalmera.Tests
             Assert.True((got - want).magnitude < 1e-3f, want + " != " + got);
         }
 
-        // J02 stances
+        // stances
         [Fact]
         public void CharacterSitsOverAChairSleepsOverABedAndStandsElsewhere()
         {
@@ -134,7 +134,7 @@ namespace Zalmera.Tests
             Assert.InRange(blinks, 2, 3);
         }
 
-        // J03 hands
+        // hands
         [Fact]
         public void BabyDroppedInMomsHandIsCarriedTilted()
         {
@@ -280,7 +280,7 @@ namespace Zalmera.Tests
             Assert.Equal(kiwi.newScale, kiwi.transform.localScale);
         }
 
-        // J04 characters menu
+        // characters menu
         [Fact]
         public void AtStartEveryCharacterGoesToTheMenuOneFrameApart()
         {

@@ -43,7 +43,7 @@ namespace Zalmera.Tests
             Assert.True(((Vector2)got - want).magnitude < 1e-3f, want + " != " + got);
         }
 
-        // J01 drag and drop
+        // drag and drop
         [Fact]
         public void ItemFollowsThePointerGoesIntoAContainerComesOutAndFalls()
         {

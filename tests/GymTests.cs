@@ -65,7 +65,7 @@ namespace Zalmera.Tests
 
         bool Hint(int n) => Slot(n).GetComponent<SpriteRenderer>().enabled;
 
-        // J24 barbell
+        // barbell
         [Theory]
         [InlineData(1, false, 6.5, -0.35f)]
         [InlineData(2, false, -6.5, -0.35f)]
@@ -158,7 +158,7 @@ namespace Zalmera.Tests
             Assert.True(first.enabled && !next.enabled);
         }
 
-        // J25 dumbbell
+        // dumbbell
         [Fact]
         public void DumbbellLeansOnRackUprightWhenPicked()
         {
@@ -174,7 +174,7 @@ namespace Zalmera.Tests
             Assert.Equal(0, Z(bell), 3);
         }
 
-        // J26 gym machines
+        // gym machines
         [Theory]
         [InlineData("treadmill", "run", "idle")]
         [InlineData("chest", "Start", "Stop")]

@@ -55,7 +55,7 @@ namespace Zalmera.Tests
             return any;
         }
 
-        // J19 hats and hair; the hat is rescaled for kids and teens
+        // hats and hair; the hat is rescaled for kids and teens
         [Theory]
         [InlineData(CharController.CharacterType.BOY, 0.8f)]
         [InlineData(CharController.CharacterType.TEENGIRL, 0.9f)]
@@ -80,7 +80,7 @@ namespace Zalmera.Tests
             Assert.Equal(Vector3.one, h.Hat.transform.localScale);
         }
 
-        // J19: a hat held in a hand leaves the hair as it is
+        // a hat held in a hand leaves the hair as it is
         [Fact]
         public void HatInAHandLeavesTheHair()
         {
@@ -92,7 +92,7 @@ namespace Zalmera.Tests
             Assert.False(HatHair(h.Mom).enabled);
         }
 
-        // J20 hair dye
+        // hair dye
         [Fact]
         public void DyeTintsTheHairOnceWithAnEffectGoneAfterItsDuration()
         {
@@ -111,7 +111,7 @@ namespace Zalmera.Tests
             Assert.True(fx == null);
         }
 
-        // J20: hair under a hat, or of the dye's colour already, is left alone
+        // hair under a hat, or of the dye's colour already, is left alone
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
@@ -127,7 +127,7 @@ namespace Zalmera.Tests
             Assert.True(GameObject.Find("Dye Effect(Clone)") == null);
         }
 
-        // J21 dryer, sprays, perfume
+        // dryer, sprays, perfume
         [Theory]
         [InlineData("dryer", 1)]
         [InlineData("spray", -1)]
@@ -156,7 +156,7 @@ namespace Zalmera.Tests
             Assert.DoesNotContain(Reports, r => r.StartsWith("error"));
         }
 
-        // J21: near a head the spray plays and clears the bubbles on the hair and the body; away it stops
+        // near a head the spray plays and clears the bubbles on the hair and the body; away it stops
         [Theory]
         [InlineData("spray", "open", "close")]
         [InlineData("perfume", null, null)]

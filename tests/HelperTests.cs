@@ -20,7 +20,7 @@ namespace Zalmera.Tests
             House.Sprite(Obj("B", go.transform, new Vector3(2, 0, 0)), "b", new Vector2(2, 1), 0);
         }
 
-        // J37 bounds
+        // bounds
         [Fact]
         public void BoundsSpanChildSpritesAndDraw()
         {
@@ -51,7 +51,7 @@ namespace Zalmera.Tests
             Assert.Same(edge, line.Collider);
         }
 
-        // J38 helpers
+        // helpers
         [Fact]
         public void SaveRoundTripsWithDefaults()
         {
@@ -111,7 +111,7 @@ namespace Zalmera.Tests
             Assert.False(Utilities.IsInRange(1, 0, 1));
         }
 
-        // J39 small helpers
+        // small helpers
         [Fact]
         public void ListsRenderersWithoutSprite()
         {

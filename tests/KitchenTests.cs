@@ -141,7 +141,7 @@ namespace Zalmera.Tests
 
         Pic Juice() => fruits.GetComponentInChildren<JuiceType>().GetComponent<SpriteRenderer>().sprite;
 
-        // J11 blender
+        // blender
         [Theory]
         [InlineData("banana", "yellow")]
         [InlineData("lime", "lightgreen")]
@@ -225,7 +225,7 @@ namespace Zalmera.Tests
             Assert.True(juice == null);
         }
 
-        // J12 food
+        // food
         [Fact]
         public void FoodAtAMouthIsEatenStageByStage()
         {
@@ -245,7 +245,7 @@ namespace Zalmera.Tests
             Assert.Equal(2, Count("eat"));
         }
 
-        // J13 water cup
+        // water cup
         [Fact]
         public void CupFillsAtTheAutomatAndEmptiesAtAMouth()
         {
@@ -280,7 +280,7 @@ namespace Zalmera.Tests
             Assert.Equal(0f, full.color.a);
         }
 
-        // J14 water bottle
+        // water bottle
         [Fact]
         public void BottleSoundPlaysOnlyWhileAtAMouth()
         {

@@ -15,7 +15,7 @@ namespace Zalmera.Tests
         Transform chair;
         SpriteRenderer green, red, candle, glow;
 
-        // J30 nail polish
+        // nail polish
         [Fact]
         public void BottleSnapsIntoEmptyHolderAndPaintsSeatedClientUntilLeaving()
         {
@@ -50,7 +50,7 @@ namespace Zalmera.Tests
             Assert.Contains("sound stop polish", Reports);
         }
 
-        // J31 foot massage
+        // foot massage
         [Theory]
         [InlineData(-0.4f, -0.3f)]
         [InlineData(-3.2f, 0.05f)]
@@ -84,7 +84,7 @@ namespace Zalmera.Tests
             Assert.Equal(new Vector3(0, 0.2f, 0), chair.localPosition);
         }
 
-        // J32 lights, radio
+        // lights, radio
         [Fact]
         public void EachClickTogglesLightFlameAndMusic()
         {
@@ -120,7 +120,7 @@ namespace Zalmera.Tests
             Assert.True(notes.isPlaying && notes.gameObject.activeSelf);
         }
 
-        // J33 fish tank
+        // fish tank
         [Fact]
         public void FishPatrolBetweenLimitsFlippingAtEachEnd()
         {

@@ -28,7 +28,7 @@ namespace Zalmera.Tests
             Host.Frame();
         }
 
-        // J08 hearts menu
+        // hearts menu
         [Fact]
         public void HeartsMenuOpensOnRequestAndClosesThreeSecondsLater()
         {
@@ -72,7 +72,7 @@ namespace Zalmera.Tests
             Assert.Equal(Vector3.one, hearts.transform.localScale);
         }
 
-        // J09 back key
+        // back key
         [Fact]
         public void EscapeInASceneGoesToTheMainMenuAndInTheMenuQuits()
         {
@@ -111,7 +111,7 @@ namespace Zalmera.Tests
             Assert.True(Host.QuitRequested);
         }
 
-        // J10 notification
+        // notification
         [Fact]
         public void NotificationSlidesInAndOutOverHalfASecond()
         {

@@ -37,7 +37,7 @@ namespace Zalmera.Tests
             Assert.Equal(right, S.rightShoeOn.transform.eulerAngles.z, 3);
         }
 
-        // J15 shoes
+        // shoes
         [Fact]
         public void ShoesIntoFeetAreWornAndPosedForTheStance()
         {

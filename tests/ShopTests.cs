@@ -62,7 +62,7 @@ namespace Zalmera.Tests
 
         string Shown() => string.Concat(left.Concat(right).Select(o => o.activeSelf ? 1 : 0));
 
-        // J34 outfit shop
+        // outfit shop
         [Fact]
         public void UpShowsNextOutfitBehindCurtains()
         {
@@ -118,7 +118,7 @@ namespace Zalmera.Tests
             till.offSound = Clip(h, "drawer close");
         }
 
-        // J35 cash register
+        // cash register
         [Fact]
         public void ClickOpensDrawerWithSoundAndBill()
         {
@@ -156,7 +156,7 @@ namespace Zalmera.Tests
             gift.clip = Clip(h, "unwrap_gift");
         }
 
-        // J36 wrapped gift
+        // wrapped gift
         [Fact]
         public void GiftHeldStillUnwraps()
         {

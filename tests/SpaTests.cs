@@ -56,7 +56,7 @@ namespace Zalmera.Tests
             Release();
         }
 
-        // J22 face mask and wash
+        // face mask and wash
         [Fact]
         public void MaskHeldOverFaceIsPutOnOrSwapped()
         {
@@ -125,7 +125,7 @@ namespace Zalmera.Tests
             Assert.True(Played("trash"));
         }
 
-        // J23 soap and bubbles
+        // soap and bubbles
         [Fact]
         public void SoapOverFigureFoamsWithRepeatingSound()
         {
@@ -177,7 +177,7 @@ namespace Zalmera.Tests
             Assert.False(bubbles);
         }
 
-        // J27 sauna
+        // sauna
         [Fact]
         public void SaunaSweatsAndSpoonPouredOnStonesCools()
         {

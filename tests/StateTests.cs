@@ -32,7 +32,7 @@ namespace Zalmera.Tests
 
         List<string> Sounds() => Reports.FindAll(r => r.StartsWith("sound"));
 
-        // J05 currency and saving
+        // currency and saving
         [Fact]
         public void TestButtonsChangeBalancesThatARestartLoadsBack()
         {
@@ -115,7 +115,7 @@ namespace Zalmera.Tests
             Assert.Equal(unlocked ? 1.4f : 1f, bar.LockRenderer.rectTransform.localScale.x, 3);
         }
 
-        // J06 locked items
+        // locked items
         [Fact]
         public void BoughtItemStaysUnlockedAfterARestart()
         {
@@ -185,7 +185,7 @@ namespace Zalmera.Tests
             Assert.Equal((true, false), (gift.IsLocked, h.Mom.GetComponent<MenuLockItem>().IsLocked));
         }
 
-        // J07 sounds
+        // sounds
         [Fact]
         public void PlayByNameSoundsThatClipAtThatVolumeAndOtherNamesNothing()
         {

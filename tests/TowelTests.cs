@@ -34,7 +34,7 @@ namespace Zalmera.Tests
 
         static void Near(Vector3 want, Vector3 got) => Assert.True((got - want).magnitude < 1e-3f, want + " != " + got);
 
-        // J16 head towels
+        // head towels
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
@@ -72,7 +72,7 @@ namespace Zalmera.Tests
             Assert.False(Hair(h.Mom).enabled); // passing a hatted head leaves its hair under the hat
         }
 
-        // J16: the head nearest the pointer, within 2 units of it, takes the towel held off its centre
+        // the head nearest the pointer, within 2 units of it, takes the towel held off its centre
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
@@ -110,7 +110,7 @@ namespace Zalmera.Tests
             return t;
         }
 
-        // J17 neck towel and sweat band; the draped towel's scale follows the figure's type, a dad's keeps its own
+        // neck towel and sweat band; the draped towel's scale follows the figure's type, a dad's keeps its own
         [Theory]
         [InlineData(CharController.CharacterType.MOM, 0.93f)]
         [InlineData(CharController.CharacterType.TEENGIRL, 0.67f)]
@@ -149,7 +149,7 @@ namespace Zalmera.Tests
             Assert.True(Played("band on"));
         }
 
-        // J17: a towel the scene puts on a neck starts draped; in a hand it stays folded
+        // a towel the scene puts on a neck starts draped; in a hand it stays folded
         [Fact]
         public void NeckTowelIsDrapedOnlyOnANeck()
         {
@@ -169,7 +169,7 @@ namespace Zalmera.Tests
             Assert.NotSame(worn, inHand.MainSprite.sprite);
         }
 
-        // J18 white towel
+        // white towel
         [Fact]
         public void WhiteTowelUnfoldsOverAFigureWithALoopingSoundAndFoldsAwayOrReleased()
         {
